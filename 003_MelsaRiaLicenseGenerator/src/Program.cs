@@ -1,0 +1,57 @@
+using System;
+using MelsaRia.Licensing;
+using MelsaRia.Tools;
+
+namespace MelsaRia.LicenseGenerator
+{
+    static class Program
+    {
+        static int Main(string[] args)
+        {
+            var msg = string.Empty;
+            var success = 1; // failure
+
+            try
+            {
+                var NumberOfClicks = 0;
+                var LicenseFile = string.Empty;
+
+                if (args.Length == 2)
+                {
+                    // On a failed parse the out value is reset to 0, so the message always reports
+                    // "Read: 0" rather than the text that was given.
+                    if (!int.TryParse(args[0], out NumberOfClicks))
+                        msg = "License cannot be created. Number of clicks must be a number. (Read: " + NumberOfClicks + ")";
+                    LicenseFile = args[1];
+
+                    if (string.IsNullOrWhiteSpace(LicenseFile)) msg = "License cannot be created. License filepath must be provided.";
+
+                    // An empty message means every check passed; any validation text set above
+                    // skips file creation and leaves the exit code at 1.
+                    if (string.IsNullOrEmpty(msg))
+                    {
+                        var encryption = new ItemCountLicenseEncryption(LicenseFile);
+                        encryption.CreateEncryptedLicenseFile(LicenseFile, NumberOfClicks);
+                        success = 0; // success
+                    }
+                }
+                else
+                    msg = "License generator requires 2 parameters: number of clicks per day, and path for new license file. (param 1 was: "
+                        + (args.Length > 0 ? args[0] : string.Empty) + " #params: " + args.Length + ")";
+            }
+            catch (Exception ex)
+            {
+                msg = "License cannot be created. Error: " + ex.Message;
+            }
+            finally
+            {
+                // Runs on every path, including exceptions; a successful run logs an empty message
+                // as Information.
+                axLogging.WriteToEventLog(msg, success == 1 ? System.Diagnostics.EventLogEntryType.Error : System.Diagnostics.EventLogEntryType.Information);
+            }
+
+            // Exit code 0 only after the licence file was written, otherwise 1.
+            return success;
+        }
+    }
+}
