@@ -83,7 +83,7 @@ namespace MelsaRia.Tools
             try
             {
                 
-                axLogging.WriteToEventLog(message, logType);
+                axLogging.WriteToEventLog(message, (System.Diagnostics.EventLogEntryType)logType);
 
                 var arrCleanFilename = new[] { ':', '\\', '\n', '@', '\t', '\r' };
                 //find a unique filename                        

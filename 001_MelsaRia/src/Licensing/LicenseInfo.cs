@@ -1,4 +1,5 @@
 using MelsaRia.Interfaces;
+using MelsaRia.Interfaces.Entities;
 using MelsaRia.Internal.Licensing;
 using MelsaRia.Tools;
 using MelsaRia.Tools.Forms;

@@ -40,4 +40,53 @@ namespace MelsaRia.Internal.Licensing
 		ReplaceSpeed = 26,
 		VMOK = 27
 	}
+
+	internal enum LicProductCode : int
+	{
+		ItemCount = 1
+	}
+
+	internal enum X9_Feature : int
+	{
+		X937,
+		X9RCC,
+		Class3,
+		Class4,
+		Class5,
+		X9180,
+		X9SORT
+	}
+
+	internal enum ItemCount_Feature : int
+	{
+		ItemCount,
+		VerifyAmount,
+		VerifyPayee,
+		VerifyOther,
+		Fraud,
+		PositivePay,
+		HighVolume,
+		Class1,
+		Class2,
+		Class3,
+		Class4,
+		Class5,
+		Class6,
+		Class7,
+		Class8,
+		Class9,
+		Class10
+	}
+
+	internal enum LicenseType : int
+	{
+	}
+
+	internal struct LMOpenOptions
+	{
+	}
+
+	internal struct BeltaliaLMAuthorization
+	{
+	}
 }
