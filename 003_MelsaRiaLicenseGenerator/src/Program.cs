@@ -18,10 +18,8 @@ namespace MelsaRia.LicenseGenerator
 
                 if (args.Length == 2)
                 {
-                    // On a failed parse the out value is reset to 0, so the message always reports
-                    // "Read: 0" rather than the text that was given.
                     if (!int.TryParse(args[0], out NumberOfClicks))
-                        msg = "License cannot be created. Number of clicks must be a number. (Read: " + NumberOfClicks + ")";
+                        msg = "License cannot be created. Number of clicks must be a number. (Read: " + args[0] + ")";
                     LicenseFile = args[1];
 
                     if (string.IsNullOrWhiteSpace(LicenseFile)) msg = "License cannot be created. License filepath must be provided.";
