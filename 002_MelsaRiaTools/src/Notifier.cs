@@ -738,28 +738,36 @@ div.WordSection1
         }
 
         /// <summary>
-        /// The dedupe check here runs on the exception. The overload it calls then checks again on
-        /// the message text, which updates the shared last-error state once more.
+        /// The dedupe check runs on the exception only. The exception's text is the message when
+        /// no message is given, and the second message otherwise.
         /// </summary>
         public static void NotifyError(Exception ex, string subject, string message = null, int staleMinutes = DefaultStaleMinutes)
+        {
+            NotifyError(ex, subject, message, staleMinutes, false);
+        }
+
+        private static void NotifyError(Exception ex, string subject, string message, int staleMinutes, bool adminOnly)
         {
             if (!ContinueError(ex, staleMinutes))
                 return;
 
             string exMessage = ex.DeepMessage();
 
-            NotifyError(subject, message, exMessage, staleMinutes);
+            NotifyInfo info = new NotifyInfo();
+            info.Message = message ?? exMessage;
+            info.Message2 = message == null ? null : exMessage;
+            info.Subject = subject;
+            info.AdminOnly = adminOnly;
+
+            Notify(MessageType.Error, info, null);
         }
 
         /// <summary>
         /// Database-down and database-busy failures get a clearer heading. The heading is passed as
-        /// the subject text of the next overload.
+        /// the subject text of the next overload, which runs the dedupe check.
         /// </summary>
         public static void NotifyError(Exception ex, int staleMinutes = DefaultStaleMinutes)
         {
-            if (!ContinueError(ex))
-                return;
-
             string exMessage = ex.DeepMessage();
             if (ex.DatabaseIsDown())
                 exMessage = "SQL Server is down. " + ex.Message;
@@ -807,12 +815,7 @@ div.WordSection1
         /// </summary>
         public static void NotifyErrorAdminOnly(Exception ex, string subject, string message = null, int staleMinutes = DefaultStaleMinutes)
         {
-            if (!ContinueError(ex, staleMinutes))
-                return;
-
-            string exMessage = ex.DeepMessage();
-
-            NotifyErrorAdminOnly(subject, message, exMessage, staleMinutes);
+            NotifyError(ex, subject, message, staleMinutes, true);
         }
 
         public static void NotifyErrorAdminOnly(string subject, string message, string message2 = null, int staleMinutes = DefaultStaleMinutes)
