@@ -717,7 +717,7 @@ namespace MelsaRia.Tools
             // Only the first date-like run is tested; a later date elsewhere in the name is
             // ignored.
             var regex = new System.Text.RegularExpressions.Regex(
-                @"\d{4}[_-]?\d{2}[_-]?\d{2}",
+                @"\d{4}[_-]?\d{2}[_-]?\d{2}|\d{2}[_-]\d{2}[_-]\d{4}",
                 System.Text.RegularExpressions.RegexOptions.Compiled);
 
             if (string.IsNullOrEmpty(filename))
