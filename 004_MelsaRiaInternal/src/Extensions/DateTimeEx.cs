@@ -285,8 +285,7 @@ namespace MelsaRia.Internal.Extensions
 
         /// <summary>
         /// Zero days, or any date before 2015-01-01, is returned unchanged. Each weekend day the
-        /// loop steps away from adds one more step. Only the day being left is tested, not the day
-        /// arrived at.
+        /// loop steps onto adds one more step, so the result is never a weekend day.
         /// </summary>
         public static DateTime AddBusinessDays(this DateTime dt, int businessDays)
         {
@@ -299,12 +298,12 @@ namespace MelsaRia.Internal.Extensions
                 var increment = (businessDays > 0) ? 1 : -1;
                 for (var i = 0; i < nNumberOfDays; i++)
                 {
+                    ret = ret.AddDays(increment);
                     if (ret.DayOfWeek == DayOfWeek.Saturday || ret.DayOfWeek == DayOfWeek.Sunday)
                     {
                         //  when hitting a weekend, uncount it, don't report it
                         nNumberOfDays++;
                     }
-                    ret = ret.AddDays(increment);
                 }
             }
             catch
