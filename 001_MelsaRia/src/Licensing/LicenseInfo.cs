@@ -424,7 +424,7 @@ namespace MelsaRia.Licensing
 
 			if (licenseError > 0)
 			{
-				message.AppendFormat("Amplib GetLicenseEx returned with error = {0}", licenseError);
+				message.AppendFormat("Amplib GetLicenseEx returned with error = {0}\n", licenseError);
 			}
 			else if (bits > 0)
 			{
