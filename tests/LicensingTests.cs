@@ -138,7 +138,7 @@ namespace MelsaRia.Tests
             var info = new LicenseInfo(new FileLogger(Path.GetTempPath()));
 
             Assert.Contains("AX937LIB is not licensed", info.ErrorMessage);
-            Assert.Contains("Amplib GetLicenseEx returned with error", info.ErrorMessage);
+            Assert.Contains("Amplib GetLicenseEx returned with error = 1\n", info.ErrorMessage);
             Assert.False(info.AMPLIBOK);
             Assert.False(info.ICLOK);
             Assert.Contains("X9Lib Version Error", info.LicenseText);
