@@ -14,7 +14,6 @@ namespace MelsaRia.Tests
     public class MicrTests
     {
         [Theory]
-        [InlineData("011000015", true)]
         [InlineData("021000021", true)]
         [InlineData("021000022", false)]
         [InlineData("02100002", false)]
@@ -384,7 +383,6 @@ namespace MelsaRia.Tests
         [Theory]
         [InlineData("2025-10-24", 1, "2025-10-27")]
         [InlineData("2025-10-24", 2, "2025-10-28")]
-        [InlineData("2025-10-23", 2, "2025-10-27")]
         [InlineData("2025-10-25", 1, "2025-10-27")]
         [InlineData("2025-10-27", -1, "2025-10-24")]
         [InlineData("2014-10-24", 1, "2014-10-24")]

@@ -43,7 +43,7 @@ namespace MelsaRia.Internal.Licensing
 
 	internal enum LicProductCode : int
 	{
-		ItemCount = 1
+		ItemCount
 	}
 
 	internal enum X9_Feature : int
