@@ -1,5 +1,4 @@
 using System.Text.RegularExpressions;
-using MelsaRia.Internal.Extensions;
 using MelsaRia.Tools;
 using Xunit;
 
@@ -68,8 +67,6 @@ namespace MelsaRia.Tests
 
     public class FileLoggerTests : TestBase
     {
-        private string LogFile => Path.Combine(Folder, DateTime.Now.ToYYYYMMDD() + ".log");
-
         [Fact]
         public void AnEntryIsOneLineInTheDaysFile()
         {

@@ -1,5 +1,4 @@
 using System.Data;
-using MelsaRia.Internal.Extensions;
 using MelsaRia.Tools;
 using Xunit;
 
@@ -23,7 +22,7 @@ namespace MelsaRia.Tests
             Notifier.AdminTo = "admin@example.com";
         }
 
-        private string LogText => File.ReadAllText(Path.Combine(Folder, DateTime.Now.ToYYYYMMDD() + ".log"));
+        private string LogText => File.ReadAllText(LogFile);
 
         [Fact]
         public void ExceptionsAreMailedWithTheirText()
@@ -118,10 +117,9 @@ namespace MelsaRia.Tests
 
         private string WaitForLog(string text)
         {
-            var file = Path.Combine(Folder, DateTime.Now.ToYYYYMMDD() + ".log");
-            for (var i = 0; i < 100 && !(File.Exists(file) && File.ReadAllText(file).Contains(text)); i++)
+            for (var i = 0; i < 100 && !(File.Exists(LogFile) && File.ReadAllText(LogFile).Contains(text)); i++)
                 Thread.Sleep(100);
-            return File.ReadAllText(file);
+            return File.ReadAllText(LogFile);
         }
 
         [Fact]

@@ -25,6 +25,11 @@ namespace MelsaRia.Tests
         }
 
         /// <summary>
+        /// Today's file of a FileLogger that writes to Folder.
+        /// </summary>
+        protected string LogFile => Path.Combine(Folder, DateTime.Now.ToString("yyyyMMdd") + ".log");
+
+        /// <summary>
         /// The text of every event log entry written so far, oldest first.
         /// </summary>
         protected static List<string> EventLogEntries()
