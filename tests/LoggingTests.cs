@@ -54,6 +54,20 @@ namespace MelsaRia.Tests
         [Theory]
         [InlineData(typeof(MelsaRia.Tools.axLogging))]
         [InlineData(typeof(MelsaRia.Internal.axLogging))]
+        public void ATechyMessageIsAnInformationEntry(Type copy)
+        {
+            var before = EventLogEntries().Count;
+
+            Call(copy, "LogTechyMessage", "loaded 3 licences");
+
+            var entry = Assert.Single(EventLogEntries().Skip(before));
+            Assert.Contains("EntryType: 4", entry);
+            Assert.EndsWith("loaded 3 licences", entry.TrimEnd());
+        }
+
+        [Theory]
+        [InlineData(typeof(MelsaRia.Tools.axLogging))]
+        [InlineData(typeof(MelsaRia.Internal.axLogging))]
         public void BlankErrorAndInformationMessagesAreDropped(Type copy)
         {
             var before = EventLogEntries().Count;

@@ -114,8 +114,9 @@ namespace MelsaRia.Internal
         /// <param name="strMessage">Techy message</param>
         public static void LogTechyMessage( string strSource, string strMessage )
         {
-            // Techy messages go only to the console. strSource is accepted but never used.
             LogToConsole( "TECHY  " + strMessage );
+
+            WriteToEventLog( strSource, strMessage, EventLogEntryType.Information );
         }
 
         // LogTechyMessage
