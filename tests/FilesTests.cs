@@ -189,7 +189,8 @@ namespace MelsaRia.Tests
         {
             Assert.Equal("default", RunHelper("config BatchSize 25")["before"]);
             Assert.Equal("25", RunHelper("config BatchSize 30")["before"]);
-            Assert.Equal("30", RunHelper("config BatchSize 30")["before"]);
+            Assert.Equal("30", RunHelper("setting BatchSize 40")["before"]);
+            Assert.Equal("40", RunHelper("config BatchSize 40")["before"]);
         }
 
         [Fact]

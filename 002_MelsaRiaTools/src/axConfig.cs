@@ -176,9 +176,8 @@ namespace MelsaRia.Tools
             config.AppSettings.Settings.Remove(strAppSetting);
             config.AppSettings.Settings.Add(strAppSetting, value);
             config.Save();
-            // Writing through ConfigurationManager.AppSettings updates the in-memory copy so later
-            // reads in this process see the new value without reloading.
-            ConfigurationManager.AppSettings[strAppSetting] = value;
+            // Refreshing the section makes later reads load the saved value from the file.
+            ConfigurationManager.RefreshSection(config.AppSettings.SectionInformation.Name);
         }
 
         /// <summary>

@@ -4,7 +4,8 @@ namespace MelsaRia.Tests.Helper
 {
     /// <summary>
     /// "exit N" prints a line and exits with N; "config KEY VALUE" prints the setting, then saves the new
-    /// value; "registry" runs that job and prints what it reads back, one "name=value" a line.
+    /// value ("setting KEY VALUE" saves it through SetAppSetting); "registry" runs that job and prints what
+    /// it reads back, one "name=value" a line.
     /// </summary>
     internal static class Program
     {
@@ -16,8 +17,12 @@ namespace MelsaRia.Tests.Helper
                     Console.WriteLine("exiting with " + args[1]);
                     return int.Parse(args[1]);
                 case "config":
+                case "setting":
                     Console.WriteLine("before=" + axConfig.GetConfigValue(args[1], "default"));
-                    axConfig.SaveOrAddAppSetting(args[1], args[2]);
+                    if (args[0] == "setting")
+                        axConfig.SetAppSetting(args[1], args[2]);
+                    else
+                        axConfig.SaveOrAddAppSetting(args[1], args[2]);
                     return 0;
                 case "registry":
                     var registry = new Registry();
