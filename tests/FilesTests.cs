@@ -202,6 +202,7 @@ namespace MelsaRia.Tests
             Assert.Equal("True", read["set"]);
             Assert.Equal("/data/in", read["folder"]);
             Assert.Equal("none", read["missing"]);
+            Assert.Equal("dflt", read["default"]);
             Assert.Equal("True", read["enabled"]);
             Assert.Equal("Enabled,Folder", read["values"]);
             Assert.Equal("True,True", read["deleted"]);

@@ -212,8 +212,7 @@ namespace MelsaRia.Tools
         }
 
         /// <summary>
-        /// Returns defObj only when no key is open or the read throws. A missing value name under
-        /// an open key returns null, not defObj.
+        /// Returns defObj when no key is open, the value name is missing or the read throws.
         /// </summary>
         public object? GetValue(string name, object? defObj)
         {
@@ -221,7 +220,7 @@ namespace MelsaRia.Tools
             try
             {
                 if (m_keys.Count > 0)
-                    objRet = m_keys.Peek().GetValue(name);
+                    objRet = m_keys.Peek().GetValue(name, defObj);
             }
             catch (Exception )
             {

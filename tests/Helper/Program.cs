@@ -31,6 +31,7 @@ namespace MelsaRia.Tests.Helper
                     registry.SetValue("Enabled", "TRUE");
                     Console.WriteLine("folder=" + registry.GetValueAsString("Folder", "none"));
                     Console.WriteLine("missing=" + registry.GetValueAsString("Missing", "none"));
+                    Console.WriteLine("default=" + registry.GetValue("Missing", "dflt"));
                     Console.WriteLine("enabled=" + registry.GetValueAsBool("Enabled", false));
                     Console.WriteLine("values=" + string.Join(",", registry.Values.OrderBy(v => v)));
                     Console.WriteLine("deleted=" + registry.DeleteValue("Folder") + "," + registry.DeleteValue("Enabled"));
