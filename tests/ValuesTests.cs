@@ -98,6 +98,22 @@ namespace MelsaRia.Tests
             Assert.Equal("Light grey", EnumHelper.GetAllUsingDisplayDescription<Shade>()[1]);
             Assert.Throws<ArgumentException>(() => EnumHelper.GetAll<int>());
         }
+
+        public enum Size : byte
+        {
+            Small = 1,
+            Little = 1,
+            [Description("Large")] Big = 2
+        }
+
+        [Fact]
+        public void ListsEnumsWithAliasesAndOtherUnderlyingTypes()
+        {
+            Assert.Equal(new[] { 1, 2 }, EnumHelper.GetAll<Size>().Keys.OrderBy(k => k));
+            Assert.Equal(new[] { "Big", "Little", "Small" }, EnumHelper.GetAllByName<Size>().Keys.OrderBy(k => k));
+            Assert.Equal(1, EnumHelper.GetAllByName<Size>()["Little"]);
+            Assert.Equal("Large", EnumHelper.GetAllUsingDisplayDescription<Size>()[2]);
+        }
     }
 
     public class ImageFormatDetectorTests

@@ -107,12 +107,12 @@ namespace MelsaRia.Tools
 
             var dictionary = new Dictionary<int, string>();
 
-            // Iterating as int throws an invalid cast for enums whose underlying type is not int.
-            foreach (int value in Enum.GetValues(enumType))
+            foreach (Enum item in Enum.GetValues(enumType))
             {
-                var name = Enum.GetName(enumType, value);
-                // Enums with two names for one value make Add throw on the duplicate key.
-                dictionary.Add(value, name);
+                var value = Convert.ToInt32(item);
+                var name = Enum.GetName(enumType, item);
+                // Two names for one value give the value twice; it keeps one entry.
+                dictionary[value] = name;
             }
 
             return dictionary;
@@ -131,19 +131,18 @@ namespace MelsaRia.Tools
             // The counter only numbers successful entries, so the reported position is one past
             // the last value added.
             int i = 1;
-            foreach (int value in Enum.GetValues(enumType))
+            foreach (string name in Enum.GetNames(enumType))
             {
                 try
                 {
-                    var name = Enum.GetName(enumType, value);                    
-                    // Names are unique within an enum, so a failure here comes from the name
-                    // lookup, not a duplicate key.
+                    var value = Convert.ToInt32(Enum.Parse(enumType, name));
+                    // Names are unique within an enum, so each name, aliases too, is one key.
                     dictionary.Add(name, value);
                     i++;
                 }
                 catch (Exception e)
                 {
-                    throw new Exception($"Error with enum {value} near line {i}", e);
+                    throw new Exception($"Error with enum {name} near line {i}", e);
                 }
                
             }
@@ -162,12 +161,13 @@ namespace MelsaRia.Tools
 
             var dictionary = new Dictionary<int, string>();
 
-            foreach (int value in Enum.GetValues(enumType))
+            foreach (Enum item in Enum.GetValues(enumType))
             {
+                var value = Convert.ToInt32(item);
                 // Descriptions may repeat across values, which is allowed here because the value
-                // is the key.
-                var description = GetEnumValueDescription(value, enumType);
-                dictionary.Add(value, description);
+                // is the key; two names for one value keep one entry.
+                var description = GetEnumValueDescription(item, enumType);
+                dictionary[value] = description;
             }
 
             return dictionary;
