@@ -229,6 +229,9 @@ namespace MelsaRia.Tests
             var copilot = new Process().ExecuteConsoleAppCoPilot1(helper, "exit 4");
             Assert.Equal(ProcessEx.EResultCode.Failure, copilot.ResultCode);
             Assert.Equal("exiting with 4", copilot.Message.Trim());
+            var loud = Task.Run(() => new Process().ExecuteConsoleAppCoPilot1(helper, "stderr 200000"));
+            Assert.True(loud.Wait(30000));
+            Assert.Equal(200000, loud.Result.Message.Length);
 
             Assert.Equal(ProcessEx.EResultCode.Internal, new Process().ExecuteConsoleApp(Path.Combine(Folder, "none.exe"), "").ResultCode);
             Assert.True(ProcessEx.ProcessExists(Process.GetCurrentProcess().ProcessName));

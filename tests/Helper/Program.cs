@@ -3,7 +3,8 @@ using MelsaRia.Tools;
 namespace MelsaRia.Tests.Helper
 {
     /// <summary>
-    /// "exit N" prints a line and exits with N; "config KEY VALUE" prints the setting, then saves the new
+    /// "exit N" prints a line and exits with N; "stderr N" writes N characters to standard error, then a
+    /// line to standard output, and exits with 1; "config KEY VALUE" prints the setting, then saves the new
     /// value ("setting KEY VALUE" saves it through SetAppSetting); "registry" runs that job and prints what
     /// it reads back, one "name=value" a line.
     /// </summary>
@@ -16,6 +17,10 @@ namespace MelsaRia.Tests.Helper
                 case "exit":
                     Console.WriteLine("exiting with " + args[1]);
                     return int.Parse(args[1]);
+                case "stderr":
+                    Console.Error.Write(new string('x', int.Parse(args[1])));
+                    Console.WriteLine("done");
+                    return 1;
                 case "config":
                 case "setting":
                     Console.WriteLine("before=" + axConfig.GetConfigValue(args[1], "default"));

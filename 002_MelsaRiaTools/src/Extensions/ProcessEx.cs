@@ -105,8 +105,11 @@ public static class ProcessEx
 
             if (process.Start())
             {
+                // Standard error is read alongside, so a child that fills its pipe first does not
+                // block while standard output is read to its end.
+                var errorRead = process.StandardError.ReadToEndAsync();
                 string output = process.StandardOutput.ReadToEnd();
-                string error = process.StandardError.ReadToEnd();
+                string error = errorRead.Result;
                 process.WaitForExit();
 
                 result.ExeExitCode = process.ExitCode;
@@ -225,7 +228,7 @@ public static class ProcessEx
                 Native.GetModuleFileNameEx(process.Handle, powner[i], modName, (uint)modName.Capacity);
                 string name = modName.ToString();
                 var info = new Native.ModuleInformation();
-                Native.GetModuleInformation(process.Handle, powner[i], out info, (uint)(IntPtr.Size * (powner.Length)));
+                Native.GetModuleInformation(process.Handle, powner[i], out info, (uint)System.Runtime.InteropServices.Marshal.SizeOf(typeof(Native.ModuleInformation)));
                 var module = new Module(name, info.lpBaseOfDll, info.SizeOfImage);
                 modules.Add(module);
             }
