@@ -133,6 +133,9 @@ namespace MelsaRia.Tests
             var unique = Tools.Folder.GetUniqueFoldername(Folder, "new", zone);
             Assert.Matches(@"^new_\d{6}$", unique);
             Assert.False(Directory.Exists(Path.Combine(Folder, unique)));
+            var none = Task.Run(() => Tools.Folder.GetUniqueFoldername(Folder, "new", zone, 0));
+            Assert.True(none.Wait(10000));
+            Assert.Equal("new", none.Result);
         }
 
         [Theory]

@@ -32,9 +32,9 @@ namespace MelsaRia.Tools
 
         public static string GetUniqueFoldername(string path, string newFolder, TimeZoneInfo displayTimeZone, int numberOfTries = 10)
         {
-            // Each retry appends the current time as _HHmmss; tries within the same second yield
-            // the same name, so the loop continues until the second changes.
-            for (int i = 0; Directory.Exists(Path.Combine(path, newFolder)) || i > numberOfTries; i++)
+            // Each retry appends the current time as _HHmmss; after numberOfTries tries the last
+            // name is returned.
+            for (int i = 0; Directory.Exists(Path.Combine(path, newFolder)) && i < numberOfTries; i++)
             {                
                 // GetFileNameWithoutExtension drops any text after the last dot before the time is
                 // added.
