@@ -130,6 +130,10 @@ namespace MelsaRia.Tests
             var second = File.ReadAllText(Path.Combine(Folder, "MelsaRia-2.beltalia"));
             Assert.Matches(@"^ERROR BELTALIA: failed\|[0-9.E-]+$", second);
             Assert.Equal("MelsaRia", logger.Subject);
+
+            new MonitorLogger { LogFolder = Folder, Subject = "Import" }.LogInformationMessage("restarted");
+            Assert.Equal("BELTALIA: started", File.ReadAllText(Path.Combine(Folder, "Import-1.beltalia")));
+            Assert.Equal("BELTALIA: restarted", File.ReadAllText(Path.Combine(Folder, "Import-2.beltalia")));
         }
 
         [Fact]

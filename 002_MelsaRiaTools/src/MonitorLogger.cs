@@ -77,25 +77,29 @@ namespace MelsaRia.Tools
                 Subject = DefaultSubject;
             }
 
-            // Each message goes to its own file named by subject and a per-instance counter, so a
-            // new instance reuses the names.
-            _msgCount++;
+            // Each message goes to its own file named by subject and a per-instance counter; a
+            // name already taken, e.g. by an instance before a restart, is skipped.
             try
             {
                 
                 axLogging.WriteToEventLog(message, (System.Diagnostics.EventLogEntryType)logType);
 
                 var arrCleanFilename = new[] { ':', '\\', '\n', '@', '\t', '\r' };
-                //find a unique filename                        
-                var uniqueFileName = $"{Subject}-{_msgCount}.beltalia";
-                //then strip bad characters
-                uniqueFileName = uniqueFileName.Strip(arrCleanFilename).Replace("..", ".").Replace(". .", ".");
-                
-                var fullPath = uniqueFileName;
-                if (LogFolder != null)
+                string fullPath;
+                do
                 {
-                    fullPath = Path.Combine(LogFolder, uniqueFileName);
-                }
+                    _msgCount++;
+                    //find a unique filename                        
+                    var uniqueFileName = $"{Subject}-{_msgCount}.beltalia";
+                    //then strip bad characters
+                    uniqueFileName = uniqueFileName.Strip(arrCleanFilename).Replace("..", ".").Replace(". .", ".");
+                
+                    fullPath = uniqueFileName;
+                    if (LogFolder != null)
+                    {
+                        fullPath = Path.Combine(LogFolder, uniqueFileName);
+                    }
+                } while (File.Exists(fullPath));
 
                 //write it
 
