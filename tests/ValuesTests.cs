@@ -143,6 +143,8 @@ namespace MelsaRia.Tests
             var random = new RandomGenerator();
 
             Assert.InRange(random.GetRandomInt(4), 1000u, 9999u);
+            // Evenly spread: about half of the four-digit numbers are 5000 or more.
+            Assert.InRange(Enumerable.Range(0, 1000).Count(_ => random.GetRandomInt(4) >= 5000), 400, 600);
             Assert.InRange(random.GetRandomInt(10), 1000000000u, uint.MaxValue);
             Assert.Throws<ArgumentOutOfRangeException>(() => random.GetRandomInt(11));
         }

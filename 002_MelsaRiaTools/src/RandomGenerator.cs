@@ -34,24 +34,26 @@ namespace MelsaRia.Tools
         {
             if (numberOfDigits > 10)
             {
-                throw new ArgumentOutOfRangeException("Integers cannot be longer than 10 digits.  Cannot get random integer longer than 10.");
+                throw new ArgumentOutOfRangeException(nameof(numberOfDigits), "Integers cannot be longer than 10 digits.  Cannot get random integer longer than 10.");
             }
 
             uint randomInteger = GetRandomInt();
             string integerAsString = randomInteger.ToString();
-            // Retries until the value has at least the requested digits. For example, 10 digits
-            // requires a draw of 1,000,000,000 or more.
-            while (integerAsString.Length < numberOfDigits)
+            // Retries until the value has at least the requested digits and its last
+            // numberOfDigits digits don't start with 0. For example, 10 digits requires a draw of
+            // 1,000,000,000 or more.
+            while (integerAsString.Length < numberOfDigits || (numberOfDigits > 0 && integerAsString[integerAsString.Length - numberOfDigits] == '0'))
             {
                 randomInteger = GetRandomInt();
                 integerAsString = randomInteger.ToString();
             }
 
-            // If it is exact length provided, then return it.  Otherwise, return its leading digits with the correct length.
+            // If it is exact length provided, then return it.  Otherwise, return its last digits with the correct length,
+            // which are evenly spread, unlike the leading ones.
             if (integerAsString.Length > numberOfDigits)
             {
-                // For example, 3141592653 with 4 digits gives 3141.
-                return Convert.ToUInt32(integerAsString.Substring(0, numberOfDigits));
+                // For example, 3141592653 with 4 digits gives 2653.
+                return Convert.ToUInt32(integerAsString.Substring(integerAsString.Length - numberOfDigits));
             }
             return Convert.ToUInt32(randomInteger.ToString().Substring(0, numberOfDigits));
         }
