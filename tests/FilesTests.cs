@@ -28,6 +28,8 @@ namespace MelsaRia.Tests
             Assert.ThrowsAny<IOException>(() => axFile.MoveFileUsingTemp(NewFile("a.txt", "second"), target));
             axFile.MoveFileUsingTemp(Path.Combine(Folder, "a.txt.tmp"), target, true);
             Assert.Equal("second", File.ReadAllText(Path.Combine(target, "a.txt.tmp")));
+            Assert.Equal(Path.Combine(target, "a.txt"), axFile.MoveFileUsingTemp(Path.Combine(target, "a.txt"), target, true));
+            Assert.Equal("first", File.ReadAllText(Path.Combine(target, "a.txt")));
 
             Assert.Equal(Path.Combine(target, "b.txt"), axFile.CopyFileWithRetry(NewFile("b.txt"), target, 1, 10));
             Assert.Equal("data", File.ReadAllText(axFile.CopyWithRetry(NewFile("c.txt"), Path.Combine(target, "c2.txt"), 1, 10)));

@@ -26,12 +26,14 @@ namespace MelsaRia.Tools
             string tmpSource = strFileName + ".tmp";
             string tmpTarget = Path.Combine(strTargetDir, tmpFile);
             string finalFileName = Path.Combine(strTargetDir, file);
-            // Overwrite removes any leftover source .tmp and the final target first; otherwise
-            // File.Move throws if the final name already exists.
+            // Overwrite removes any leftover source .tmp and the final target first, unless the
+            // target is the source itself; otherwise File.Move throws if the final name already
+            // exists.
             if (bOverwrite)
             {
                 File.Delete(tmpSource);
-                File.Delete(finalFileName);
+                if (finalFileName.ToUpper() != strFileName.ToUpper())
+                    File.Delete(finalFileName);
             }
             // The source is renamed to .tmp first so a watcher on the source folder stops seeing
             // it under its real name.
