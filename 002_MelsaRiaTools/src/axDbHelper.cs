@@ -45,6 +45,8 @@ namespace MelsaRia.Tools
                 // lost.
                 strError = "Exception in MelsaRia.Internal.Utils.GetDataReader.  "
                             + "DETAILS: " + ex.Message;
+                // No reader took the connection, so it is released here.
+                objConn.Dispose();
             }
             finally
             {
@@ -84,16 +86,20 @@ namespace MelsaRia.Tools
             {
                 objCmd.Parameters.Add(myParam);
             }
-            objConn.Open();
-            objCmd.ExecuteNonQuery();
+            try
+            {
+                objConn.Open();
+                objCmd.ExecuteNonQuery();
 
-            //get the return value from the proc using the passed in output parameter name
-            nReturnVal = (int)objCmd.Parameters[strOutputParamName].Value;
-
-            // Dispose is skipped if Open or Execute throws, leaving the connection to the pool's
-            // finalizer.
-            objCmd.Dispose();
-            objConn.Dispose();
+                //get the return value from the proc using the passed in output parameter name
+                nReturnVal = (int)objCmd.Parameters[strOutputParamName].Value;
+            }
+            finally
+            {
+                // Disposed also when Open, Execute or the cast throws.
+                objCmd.Dispose();
+                objConn.Dispose();
+            }
             return nReturnVal;
         }
 
