@@ -60,6 +60,7 @@ namespace MelsaRia.Tools
         private RegistryKey? OpenKey(RegistryKey rootKey, string path, bool writable)
         {
             RegistryKey? key = null;
+            int baseCount = m_keys.Count;
 
             try
             {
@@ -68,9 +69,7 @@ namespace MelsaRia.Tools
                 {
                     string[] subPaths = path.Split('\\');
                     // Intermediate keys created here are pushed only so they can be closed back
-                    // down to this count. This leaves the stack as it was before the create.
-                    int baseCount = m_keys.Count;
-
+                    // down to baseCount. This leaves the stack as it was before the create.
                     key = rootKey;
 
                     foreach (string subPath in subPaths)
@@ -91,6 +90,10 @@ namespace MelsaRia.Tools
             }
             catch (Exception )
             {
+                // A create that fails part way closes the keys it pushed and opens nothing.
+                while (m_keys.Count > baseCount)
+                    CloseKey();
+                key = null;
             }
 
             if(key != null)
