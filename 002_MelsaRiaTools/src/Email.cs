@@ -258,7 +258,7 @@ namespace MelsaRia.Tools
 
     /// <summary>
     /// Returns the HTML body and puts only the plain lead message in simpleBody. On failure the
-    /// body is an empty string, not null.
+    /// body is null, so nothing is sent.
     /// </summary>
     private static string GenerateMessage(ILogger log, string message, NotifyInfo info, out string simpleBody)
     {
@@ -289,7 +289,7 @@ namespace MelsaRia.Tools
         sb.Append(m_begTable);
 
         // info.Message must not be null; unlike Message2 it is not null-checked, and a null ends
-        // in the catch with an empty body.
+        // in the catch with no body.
         if (info.Message.Trim().Length > 0)
         {
           sb.AppendFormat(m_fmtMessage, info.Message);
@@ -301,7 +301,6 @@ namespace MelsaRia.Tools
 
         if (info.Table != null)
         {
-          sb.Append(m_begRow);
           sb.Append(m_begRow);
 
           // Header of Borders
@@ -344,6 +343,7 @@ namespace MelsaRia.Tools
         sb.Append(m_endTable);
         sb.Append(m_lineFeed);
         sb.Append(m_endDiv);
+        sb.Append(m_endDiv);
 
         // Closing Lines
         sb.Append(m_endBody);
@@ -356,6 +356,8 @@ namespace MelsaRia.Tools
         // The plain text is stored on the logger before the error is logged.
         log.TechyInfo = sbSimple.ToString();
         log.LogErrorMessage(ex);
+        simpleBody = sbSimple.ToString();
+        return null;
       }
 
       simpleBody = sbSimple.ToString();

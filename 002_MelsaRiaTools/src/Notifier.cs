@@ -375,11 +375,13 @@ div.WordSection1
             }
             catch (Exception ex)
             {
-                // On any failure the HTML is dropped and an empty body is returned. The log text
-                // built so far is kept.
+                // On any failure the HTML is dropped and null is returned, so nothing is sent. The
+                // log text built so far is kept.
                 msg.Clear();
                 Log.TechyInfo = simpleMsg.ToString();
                 Log.LogErrorMessage(ex);
+                simpleBody = simpleMsg.ToString();
+                return null;
             }
 
             simpleBody = simpleMsg.ToString();
