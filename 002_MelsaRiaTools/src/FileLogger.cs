@@ -188,6 +188,8 @@ namespace MelsaRia.Tools
             // Set here so the static writer does not replace it with a short caller trace.
             TechyInfo = string.Format("Source:{0}\nMethod:{1}\nStack:{2}",ex.Source,ex.TargetSite,ex.StackTrace);
             LogMessage();
+            // The stack belongs to this entry only; a later entry gets its own caller trace.
+            TechyInfo = "";
         }
 
         public void LogErrorMessage(Exception ex)
@@ -250,9 +252,9 @@ namespace MelsaRia.Tools
 
                 var sb = new StringBuilder();
                 
-                // The "u" format gives sortable universal-style text such as "2000-01-31
-                // 13:45:00Z".
-                sb.Append(DateTime.Now.ToString("u"));
+                // The "u" format gives sortable universal time such as "2000-01-31 13:45:00Z", so
+                // the time is taken in UTC.
+                sb.Append(DateTime.UtcNow.ToString("u"));
                 sb.Append(", ");
                 
                 sb.Append(StringEx.StripAndPad(subject, arrClean,12));
