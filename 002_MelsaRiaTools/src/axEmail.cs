@@ -138,7 +138,7 @@ namespace MelsaRia.Tools
                     throw new Exception("Missing To address.");
                 }
 
-                MailMessage objEmail = new MailMessage(From, strTo, strSubject, strBody);
+                using MailMessage objEmail = new MailMessage(From, strTo, strSubject, strBody);
                 // A missing or empty attachment path is silently skipped and the mail goes without
                 // it.
                 if (File.Exists(strAttachmentPath))
@@ -159,8 +159,8 @@ namespace MelsaRia.Tools
                 objSmtp.Send(objEmail);
 
                 objSmtp = null;
-                // Reached only after a successful send; on failure the message and its attachment
-                // file handle stay open until collected.
+                // On failure the using declaration disposes the message and its attachment file
+                // handle.
                 objEmail.Dispose();
             }
             catch (Exception)

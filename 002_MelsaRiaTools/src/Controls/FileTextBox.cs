@@ -68,7 +68,7 @@ namespace MelsaRia.Tools.Controls
         {
             if (FoldersOnly)
             {
-                FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog();
+                using FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog();
 
                 folderBrowserDialog.Description = Caption;
                 // Opening on the current text starts the folder dialog at the folder chosen
@@ -82,7 +82,7 @@ namespace MelsaRia.Tools.Controls
             }
             else
             {
-                OpenFileDialog openFiledialog = new OpenFileDialog();
+                using OpenFileDialog openFiledialog = new OpenFileDialog();
 
                 openFiledialog.InitialDirectory = textBoxFile.Text;
                 openFiledialog.Title = Caption;

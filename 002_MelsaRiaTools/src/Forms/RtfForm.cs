@@ -40,8 +40,7 @@ namespace MelsaRia.Tools.Forms
             // high gives 393 - 8 - 10 = 375.
             rtbLicense.Height = ClientRectangle.Height - (2 * nBorderMargin) - 10;
 
-            // Border and read-only are set only in this handler, so they take effect only after a
-            // Resize event.
+            // Border and read-only are also set when the form is made, before any Resize event.
             rtbLicense.BorderStyle = System.Windows.Forms.BorderStyle.None;
             rtbLicense.ReadOnly = true;
         }
@@ -59,7 +58,7 @@ namespace MelsaRia.Tools.Forms
 
         private void rtbLicense_Layout(object sender, System.Windows.Forms.LayoutEventArgs e)
         {
-            WordWrap = true;
+            rtbLicense.WordWrap = WordWrap;
         }
 
 
@@ -108,6 +107,8 @@ namespace MelsaRia.Tools.Forms
             rtbLicense.Size = new System.Drawing.Size(497, 369);
             rtbLicense.TabIndex = 0;
             rtbLicense.Text = "";
+            rtbLicense.BorderStyle = System.Windows.Forms.BorderStyle.None;
+            rtbLicense.ReadOnly = true;
             rtbLicense.Layout += new System.Windows.Forms.LayoutEventHandler(rtbLicense_Layout);
 
             //
