@@ -35,6 +35,8 @@ namespace MelsaRia.Tests
             Assert.Equal(3, lines.Length);
             Assert.All(lines, l => Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d - ", l));
             Assert.Equal(new[] { "Job: 5", "Status: OK [31m done", "plain line" }, lines.Select(l => l.Substring(22)));
+            var tagged = Call(copy, "LogToConsole", "ERROR Import failed, Job: 5 Status: OK");
+            Assert.Equal(new[] { "ERROR Import failed,", "Job: 5", "Status: OK" }, tagged.Select(l => l.Substring(22)));
         }
 
         [Theory]

@@ -228,10 +228,14 @@ namespace MelsaRia.Tools
             @"([A-Z][A-Za-z0-9/#\-\(\)]*(?:\s+[A-Za-z0-9/#\-\(\)]*)*:\s*.*?)(?=\s+[A-Z][A-Za-z0-9/#\-\(\)]*(?:\s+[A-Za-z0-9/#\-\(\)]*)*:\s*|$)");
 
 
-        // When a line is split, only the matched sections are written, so text before the first
-        // label is not. A line with one label or none is written whole.
+        // When a line is split, text before the first label, such as the severity tag, and each
+        // section are written. A line with one label or none is written whole.
         if (matches.Count > 1)
         {
+          string lead = trimmed.Substring(0, matches[0].Index).Trim();
+          if (lead.Length > 0)
+            yield return lead;
+
           foreach (Match match in matches)
           {
             string section = match.Groups[1].Value.Trim();

@@ -251,6 +251,11 @@ namespace MelsaRia.Internal
                 MatchCollection sections = Regex.Matches( logLine, @"([A-Z][A-Za-z0-9/#\-\(\)]*(?:\s+[A-Za-z0-9/#\-\(\)]*)*:\s*.*?)(?=\s+[A-Z][A-Za-z0-9/#\-\(\)]*(?:\s+[A-Za-z0-9/#\-\(\)]*)*:\s*|$)" );
                 if (sections.Count > 1)
                 {
+                    // Text before the first label, such as the severity tag, is its own line.
+                    string lead = logLine.Substring( 0, sections[0].Index ).Trim();
+                    if (lead.Length > 0)
+                        yield return lead;
+
                     foreach (Match section in sections)
                     {
                         string sectionText = section.Groups[1].Value.Trim();
@@ -258,8 +263,6 @@ namespace MelsaRia.Internal
                             yield return sectionText;
                     }
 
-                    // When a line has two or more sections, only the matched sections are printed.
-                    // Any text before the first label is dropped.
                     continue;
                 }
 
