@@ -325,6 +325,7 @@ namespace MelsaRia.Tests
             Assert.Equal("ef", "abcdef".Right(2));
             Assert.Equal("12", "a1b2".RemoveNonNumerics());
             Assert.Equal("7", "007".TrimLeadingZeroes());
+            Assert.Equal("first.last", @"CORP\first.last".RemoveDomain());
             Assert.True("000".IsAllZeros());
         }
 
@@ -368,8 +369,11 @@ namespace MelsaRia.Tests
             "plain".AppendEscapedValue(sb, first: true);
             "a,b".AppendEscapedValue(sb);
             @"c:\in".AppendEscapedValue(sb, last: true);
+            "say \"hi\", bye".AppendEscapedValue(sb, first: true);
+            @"c:\in,out".AppendEscapedValue(sb, last: true);
 
-            Assert.Equal("plain,\"a,b\",\"c:\\in\"" + Environment.NewLine, sb.ToString());
+            Assert.Equal("plain,\"a,b\",\"c:\\in\"" + Environment.NewLine
+                + "\"say \"\"hi\"\", bye\",\"c:\\in,out\"" + Environment.NewLine, sb.ToString());
         }
     }
 

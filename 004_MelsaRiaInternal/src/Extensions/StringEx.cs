@@ -229,7 +229,7 @@ namespace MelsaRia.Internal.Extensions
         public static string RemoveDomain(this string s)
         {
             if (s == null) { return null; }
-            return System.IO.Path.GetFileNameWithoutExtension(s);
+            return s.Substring(s.LastIndexOf('\\') + 1);
         }
 
         /// <summary>
@@ -882,9 +882,10 @@ namespace MelsaRia.Internal.Extensions
 
             // This code will make sure that the data is Correctly escaped without violating the CSV file format.
             // There are several scenario's that come into play.
-            if (value.Contains(","))
+            // A value with a backslash is quoted, and its quotes doubled, further down.
+            if (value.Contains(",") && !value.Contains("\\"))
             {
-                value = $"\"{value}\"";
+                value = $"\"{value.Replace("\"", "\"\"")}\"";
             }
 
             // If there is no backslash in the value, append it as it is.
@@ -1053,41 +1054,44 @@ namespace MelsaRia.Internal.Extensions
                 return value;
             }
 
+            // The clock is read once, so every token comes from the same moment.
+            var now = DateTime.Now;
+
             if (value.ContainsValue(DayToken))
             {
-                value = value.Replace(DayToken, DateTime.Now.ToString("dd"));
+                value = value.Replace(DayToken, now.ToString("dd"));
             }
 
             if (value.ContainsValue(MonthToken))
             {
-                value = value.Replace(MonthToken, DateTime.Now.ToString("MM"));
+                value = value.Replace(MonthToken, now.ToString("MM"));
             }
 
             // YearToken4 must be replaced before YearToken2. Otherwise "%YYYY" would become a
             // two-digit year followed by "YY".
             if (value.ContainsValue(YearToken4))
             {
-                value = value.Replace(YearToken4 , DateTime.Now.ToString("yyyy"));
+                value = value.Replace(YearToken4 , now.ToString("yyyy"));
             }
 
             if (value.ContainsValue(YearToken2))
             {
-                value = value.Replace(YearToken2, DateTime.Now.ToString("yy"));
+                value = value.Replace(YearToken2, now.ToString("yy"));
             }
 
             if (value.ContainsValue(HourToken))
             {
-                value = value.Replace(HourToken, DateTime.Now.Hour.ToString("D2"));
+                value = value.Replace(HourToken, now.Hour.ToString("D2"));
             }
 
             if (value.ContainsValue(MinuteToken))
             {
-                value = value.Replace(MinuteToken, DateTime.Now.Minute.ToString("D2"));
+                value = value.Replace(MinuteToken, now.Minute.ToString("D2"));
             }
 
             if (value.ContainsValue(SecondToken))
             {
-                value = value.Replace(SecondToken, DateTime.Now.Second.ToString("D2"));
+                value = value.Replace(SecondToken, now.Second.ToString("D2"));
             }
 
             return value;
