@@ -159,9 +159,8 @@ namespace MelsaRia.Tools
                 objSmtp.Send(objEmail);
 
                 objSmtp = null;
-                // On failure the using declaration disposes the message and its attachment file
-                // handle.
-                objEmail.Dispose();
+                // The using declaration disposes the message and its attachment file handle, after
+                // a send or a failure.
             }
             catch (Exception)
             {
