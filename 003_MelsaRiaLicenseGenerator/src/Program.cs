@@ -9,28 +9,28 @@ namespace MelsaRia.LicenseGenerator
         static int Main(string[] args)
         {
             var msg = string.Empty;
-            var success = 1; // failure
+            var exitCode = 1; // failure
 
             try
             {
-                var NumberOfClicks = 0;
-                var LicenseFile = string.Empty;
+                var numberOfClicks = 0;
+                var licenseFolder = string.Empty;
 
                 if (args.Length == 2)
                 {
-                    if (!int.TryParse(args[0], out NumberOfClicks))
+                    if (!int.TryParse(args[0], out numberOfClicks))
                         msg = "License cannot be created. Number of clicks must be a number. (Read: " + args[0] + ")";
-                    LicenseFile = args[1];
+                    licenseFolder = args[1];
 
-                    if (string.IsNullOrWhiteSpace(LicenseFile)) msg = "License cannot be created. License filepath must be provided.";
+                    if (string.IsNullOrWhiteSpace(licenseFolder)) msg = "License cannot be created. License filepath must be provided.";
 
                     // An empty message means every check passed; any validation text set above
                     // skips file creation and leaves the exit code at 1.
                     if (string.IsNullOrEmpty(msg))
                     {
-                        var encryption = new ItemCountLicenseEncryption(LicenseFile);
-                        encryption.CreateEncryptedLicenseFile(LicenseFile, NumberOfClicks);
-                        success = 0; // success
+                        var encryption = new ItemCountLicenseEncryption(licenseFolder);
+                        encryption.CreateEncryptedLicenseFile(licenseFolder, numberOfClicks);
+                        exitCode = 0; // success
                     }
                 }
                 else
@@ -45,11 +45,11 @@ namespace MelsaRia.LicenseGenerator
             {
                 // Runs on every path, including exceptions; a successful run logs an empty message
                 // as Information.
-                axLogging.WriteToEventLog(msg, success == 1 ? System.Diagnostics.EventLogEntryType.Error : System.Diagnostics.EventLogEntryType.Information);
+                axLogging.WriteToEventLog(msg, exitCode == 1 ? System.Diagnostics.EventLogEntryType.Error : System.Diagnostics.EventLogEntryType.Information);
             }
 
             // Exit code 0 only after the licence file was written, otherwise 1.
-            return success;
+            return exitCode;
         }
     }
 }
