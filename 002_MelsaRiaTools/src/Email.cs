@@ -7,7 +7,6 @@ using System.Text;
 
 using MelsaRia.Tools.Extensions;
 
-using DeviceId;
 
 using MelsaRia.Interfaces;
 
@@ -233,13 +232,13 @@ namespace MelsaRia.Tools
       sb.Append("  <td valign=top style='border:none;");
 
       if ((borderFlags & Border.Top) != 0)
-        sb.Append("border-top:solid #4F81BD 1.0pt;");
+        sb.Append("border-top:solid " + hdrColor + " 1.0pt;");
       if ((borderFlags & Border.Right) != 0)
-        sb.Append("border-right:solid #4F81BD 1.0pt;");
+        sb.Append("border-right:solid " + hdrColor + " 1.0pt;");
       if ((borderFlags & Border.Bottom) != 0)
-        sb.Append("border-bottom:solid #4F81BD 1.0pt;");
+        sb.Append("border-bottom:solid " + hdrColor + " 1.0pt;");
       if ((borderFlags & Border.Left) != 0)
-        sb.Append("border-left:solid #4F81BD 1.0pt;");
+        sb.Append("border-left:solid " + hdrColor + " 1.0pt;");
       if (backColor.Trim().Length > 0)
         sb.Append("background:" + backColor + ";");
 
@@ -373,7 +372,7 @@ namespace MelsaRia.Tools
         log.Subject = eid.Subject;
         log.LogInformationMessage("Sending " + eid.Description);
 
-        SmtpClient smtp = new SmtpClient(Host, Port) { EnableSsl = true };
+        SmtpClient smtp = new SmtpClient(Host, Port);
         smtp.SendCompleted += smtp_SendCompleted;
 
         // Completions log through this single static, so a later send replaces the logger that
@@ -490,10 +489,10 @@ namespace MelsaRia.Tools
           throw new Exception("SMTP_Host not configured");
         }
 
-        MailAddress madrress = null;
+        MailAddress fromMailAddress = null;
         try
         {
-          madrress = new MailAddress(From);
+          fromMailAddress = new MailAddress(From);
         }
         catch (Exception ex)
         {
@@ -546,17 +545,17 @@ namespace MelsaRia.Tools
             if (nm.IsNotifyOn && NotifyTo?.Trim().Length > 0)
             {
               string[] emailAddresses = NotifyTo.Split(new char[] { ',' });
-              SendMessageAsync(log, madrress, emailAddresses, nmSubject, notifyMessage);
+              SendMessageAsync(log, fromMailAddress, emailAddresses, nmSubject, notifyMessage);
             }
             if (nm.Admin && AdminTo?.Trim().Length > 0)
             {
               string[] emailAddresses = AdminTo.Split(new char[] { ',' });
-              SendMessageAsync(log, madrress, emailAddresses, nmSubject, notifyMessage);
+              SendMessageAsync(log, fromMailAddress, emailAddresses, nmSubject, notifyMessage);
             }
             if (nm.IsError && ErrorTo?.Trim().Length > 0)
             {
               string[] emailAddresses = ErrorTo.Split(new char[] { ',' });
-              SendMessageAsync(log, madrress, emailAddresses, nmSubject, notifyMessage);
+              SendMessageAsync(log, fromMailAddress, emailAddresses, nmSubject, notifyMessage);
             }
 
             // Recorded whenever this point is reached, even when no address list is configured.

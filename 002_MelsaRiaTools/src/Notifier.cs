@@ -426,7 +426,6 @@ div.WordSection1
                 Log.Subject = eid.Subject;
 
                 SmtpClient smtpClient = new SmtpClient(Host, Port);
-                smtpClient.EnableSsl = true;
                 smtpClient.EnableSsl = UseSSL;
                 // Credentials are sent only when a non-blank user name is configured; otherwise
                 // the client connects without credentials.

@@ -142,11 +142,10 @@ namespace MelsaRia.Tools
                 // A missing or empty attachment path is silently skipped and the mail goes without
                 // it.
                 if (File.Exists(strAttachmentPath))
-                    objEmail.Attachments.Add(new System.Net.Mail.Attachment(strAttachmentPath));
+                    objEmail.Attachments.Add(new Attachment(strAttachmentPath));
 
                 SmtpClient objSmtp = new SmtpClient(Host, Port);
-                // The first assignment is overwritten at once; UseSSL alone decides.
-                objSmtp.EnableSsl = true;
+                // UseSSL alone decides.
                 objSmtp.EnableSsl = UseSSL;
 
                 // Credentials are set only when Username is non-empty, so an empty Username sends
@@ -158,7 +157,6 @@ namespace MelsaRia.Tools
 
                 objSmtp.Send(objEmail);
 
-                objSmtp = null;
                 // The using declaration disposes the message and its attachment file handle, after
                 // a send or a failure.
             }
