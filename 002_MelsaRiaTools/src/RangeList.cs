@@ -71,16 +71,16 @@ namespace MelsaRia.Tools
                     {
                         // Splitting on '-' means negative numbers cannot be written; "-5" splits
                         // into "" and "5", and "" fails conversion.
-                        string[] rav = line.Split('-');
-                        if (rav.Length > 2)
+                        string[] rangeParts = line.Split('-');
+                        if (rangeParts.Length > 2)
                             throw new Exception(string.Format("Line {0}. Too many dashes. {1}", lineNum, line));
 
                         Range range = new Range();
                         try
                         {
-                            range.Start = Convert.ToDouble(rav[0]);
-                            if (rav.Length > 1)
-                                range.End = Convert.ToDouble(rav[1]);
+                            range.Start = Convert.ToDouble(rangeParts[0]);
+                            if (rangeParts.Length > 1)
+                                range.End = Convert.ToDouble(rangeParts[1]);
                             else
                                 range.End = range.Start;
                             // Reversed ranges are rejected. This exception is caught just below

@@ -431,7 +431,7 @@ namespace MelsaRia.Tools
                 for (int iConfirmTry = 0; iConfirmTry <= nConfirmTries; iConfirmTry++)
                 {
 
-                    FileStream strFileStream = null;
+                    FileStream fileStream = null;
                     // With tries of 0 no open is attempted, the stream stays null, and the result
                     // is false.
                     for (int iTry = 0; iTry < tries; iTry++)
@@ -443,7 +443,7 @@ namespace MelsaRia.Tools
                         {
                             //https://stackoverflow.com/questions/918271/c-sharp-quickly-check-if-file-is-opened
                             //http://stackoverflow.com/questions/1304/how-to-check-for-file-lock-in-c
-                            strFileStream = File.Open(strFileName, FileMode.Open, FileAccess.Read, FileShare.None);
+                            fileStream = File.Open(strFileName, FileMode.Open, FileAccess.Read, FileShare.None);
                             bm.Stop();
                             break;
                         }
@@ -467,7 +467,7 @@ namespace MelsaRia.Tools
                         }
                     }
                     // The stream is reset per pass, so null means every try in this pass failed.
-                    if (strFileStream == null)
+                    if (fileStream == null)
                     {
                         bResult = false;
                     }
@@ -476,7 +476,7 @@ namespace MelsaRia.Tools
                         bResult = true;
                         // The stream is closed at once: this method only tests the lock and does
                         // not keep it.
-                        strFileStream.Close();
+                        fileStream.Close();
                     }
 
                     // No sleep after the last pass.

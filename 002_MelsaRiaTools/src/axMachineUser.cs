@@ -89,13 +89,13 @@ namespace MelsaRia.Tools
       {
         if (entry.SchemaClassName == "User")
         {
-          axMachineUser users2 = new axMachineUser();
-          users2.Name = entry.Name;
+          axMachineUser user = new axMachineUser();
+          user.Name = entry.Name;
           // Both properties must hold a value; a null Value throws and no list is returned.
-          users2.FullName = entry.Properties["FullName"].Value.ToString();
-          users2.Description = entry.Properties["Description"].Value.ToString();
+          user.FullName = entry.Properties["FullName"].Value.ToString();
+          user.Description = entry.Properties["Description"].Value.ToString();
 
-          users.Add(users2);
+          users.Add(user);
         }
       }
 

@@ -14,7 +14,7 @@ namespace MelsaRia.Licensing
 
 		public string EncryptedIVFilepath { get; private set; }
 
-		private readonly string _encryptedKeysKeysPath; // where the keys are stored
+		private readonly string _encryptedKeysPath; // where the keys are stored
 		private byte[] _encryptedAesKey;
 		private byte[] _encryptedAesIV;
 		private readonly Aes _aes;
@@ -26,14 +26,14 @@ namespace MelsaRia.Licensing
 				throw new ArgumentNullException("The path of the encrypted key files must be provided.");
 			}
 
-			_encryptedKeysKeysPath = encryptedKeysFilepath;
-			if (!Directory.Exists(_encryptedKeysKeysPath))
+			_encryptedKeysPath = encryptedKeysFilepath;
+			if (!Directory.Exists(_encryptedKeysPath))
 			{
-				Directory.CreateDirectory(_encryptedKeysKeysPath);
+				Directory.CreateDirectory(_encryptedKeysPath);
 			}
 
-			EncryptedIVFilepath = Path.Combine(_encryptedKeysKeysPath, EncryptedIVFilename);
-			EncryptedKeyFilepath = Path.Combine(_encryptedKeysKeysPath, EncryptedKeyFilename);
+			EncryptedIVFilepath = Path.Combine(_encryptedKeysPath, EncryptedIVFilename);
+			EncryptedKeyFilepath = Path.Combine(_encryptedKeysPath, EncryptedKeyFilename);
 
 			_aes = Aes.Create();
 			GetEncryptedKeys();

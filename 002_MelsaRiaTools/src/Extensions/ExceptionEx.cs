@@ -17,25 +17,25 @@ public static class ExceptionEx
     /// </summary>
     public static string DeepMessage(this Exception ex)
     {
-        var act = new StringBuilder(ex.Message);
+        var message = new StringBuilder(ex.Message);
         if (ex.InnerException != null)
         {
             // A period is added only when the text so far doesn't already end in one, so messages
             // never end up with "..".
-            AppendPeriod(ref act);
-            act.AppendFormat(" {0}", ex.InnerException.Message);
+            AppendPeriod(ref message);
+            message.AppendFormat(" {0}", ex.InnerException.Message);
         }
         if (ex.InnerException != null && ex.InnerException.InnerException != null)
         {
-            AppendPeriod(ref act);
-            act.AppendFormat(" {0}", ex.InnerException.InnerException.Message);
+            AppendPeriod(ref message);
+            message.AppendFormat(" {0}", ex.InnerException.InnerException.Message);
         }
         if (ex.InnerException != null && ex.InnerException.InnerException != null && ex.InnerException.InnerException.InnerException != null)
         {
-            AppendPeriod(ref act);
-            act.AppendFormat(" {0}", ex.InnerException.InnerException.InnerException.Message);
+            AppendPeriod(ref message);
+            message.AppendFormat(" {0}", ex.InnerException.InnerException.InnerException.Message);
         }
-        return act.ToString();
+        return message.ToString();
     }
 
     /// <summary>

@@ -206,29 +206,29 @@ public static class ProcessEx
         List<Module> modules = new List<Module>();
         // Deal with 32/64-bit issues:
         // "The best way to retrieve the full modules list is to pass LIST_MODULES_ALL"
-        IntPtr[] powner = new IntPtr[0];
+        IntPtr[] moduleHandles = new IntPtr[0];
         int bytesNeeded = 0;
         // The first call passes an empty buffer only to learn the size needed; if it fails, an
         // empty list is returned.
-        if (!Native.EnumProcessModulesEx(process.Handle, powner, 0, out bytesNeeded, (uint)Native.LIST_MODULES_ALL))
+        if (!Native.EnumProcessModulesEx(process.Handle, moduleHandles, 0, out bytesNeeded, Native.LIST_MODULES_ALL))
         {
             return modules;
         }
 
         // Pointer size is 4 or 8 bytes depending on platform.
         int total = bytesNeeded / IntPtr.Size;
-        powner = new IntPtr[total];
+        moduleHandles = new IntPtr[total];
 
-        if (Native.EnumProcessModulesEx(process.Handle, powner, bytesNeeded, out bytesNeeded, (uint)Native.LIST_MODULES_ALL))
+        if (Native.EnumProcessModulesEx(process.Handle, moduleHandles, bytesNeeded, out bytesNeeded, Native.LIST_MODULES_ALL))
         {
             for (int i = 0; i < total; i++)
             {
                 // Module names are read into a buffer of 1024 characters.
                 StringBuilder modName = new StringBuilder(1024);
-                Native.GetModuleFileNameEx(process.Handle, powner[i], modName, (uint)modName.Capacity);
+                Native.GetModuleFileNameEx(process.Handle, moduleHandles[i], modName, (uint)modName.Capacity);
                 string name = modName.ToString();
                 var info = new Native.ModuleInformation();
-                Native.GetModuleInformation(process.Handle, powner[i], out info, (uint)System.Runtime.InteropServices.Marshal.SizeOf(typeof(Native.ModuleInformation)));
+                Native.GetModuleInformation(process.Handle, moduleHandles[i], out info, (uint)System.Runtime.InteropServices.Marshal.SizeOf(typeof(Native.ModuleInformation)));
                 var module = new Module(name, info.lpBaseOfDll, info.SizeOfImage);
                 modules.Add(module);
             }

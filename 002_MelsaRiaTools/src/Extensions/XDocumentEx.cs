@@ -18,12 +18,12 @@ internal static class XDocumentEx
 		// Stays null when the document has no element of that name, despite the non-nullable
 		// return type.
 		XElement returnValue = null!;
-		var value = from code in x.Descendants(descendant) select code;
+		var descendants = from code in x.Descendants(descendant) select code;
 
 		int cnt = 0;
-		foreach (var description in value)
+		foreach (var element in descendants)
 		{
-			returnValue = description;
+			returnValue = element;
 			cnt++;
 			// The loop always stops after the first match.
 			if (cnt > 0)
