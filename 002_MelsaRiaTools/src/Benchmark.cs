@@ -31,8 +31,7 @@ namespace MelsaRia.Tools
       get
       {
         Stop();
-        double ts = (StopTime - StartTime).TotalMilliseconds;
-        return ts;
+        return (StopTime - StartTime).TotalMilliseconds;
       }
     }
     public string DurationNoSpace

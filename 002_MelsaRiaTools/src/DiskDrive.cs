@@ -20,7 +20,7 @@ namespace MelsaRia.Tools
     /// </summary>
     public static decimal BytesInGigabytes(long bytes)
     {
-      return ((decimal)bytes / (decimal)1073741824);
+      return ((decimal)bytes / 1073741824);
     }
 
     /// <summary>

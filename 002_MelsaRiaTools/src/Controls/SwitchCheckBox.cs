@@ -37,23 +37,15 @@ namespace MelsaRia.Tools.Controls
 
         protected override void OnPaint(PaintEventArgs pevent)
         {
-            var checkedColor = Brushes.Green;
-            var unCheckedColor = Brushes.LightGray;
+            var checkedColor = SystemBrushes.GradientActiveCaption;
+            var unCheckedColor = SystemBrushes.GradientInactiveCaption;
 
-            var buttonCheckedColor = Color.Green;
+            var buttonCheckedColor = Color.Black;
             var defaultButtonuncheckedColor = Color.Black;
-            var buttonBorderColor = Color.LightGreen;
+            var buttonBorderColor = SystemColors.GradientActiveCaption;
 
-            var checkedButtonColor = Brushes.WhiteSmoke;
+            var checkedButtonColor = SystemBrushes.Highlight;
             var unCheckedButtonColor = Brushes.WhiteSmoke;
-
-            checkedColor = SystemBrushes.GradientActiveCaption;
-            unCheckedColor = SystemBrushes.GradientInactiveCaption;
-
-            checkedButtonColor = SystemBrushes.Highlight;
-
-            buttonCheckedColor = Color.Black;
-            buttonBorderColor = SystemColors.GradientActiveCaption;
 
             OnPaintBackground(pevent);
 

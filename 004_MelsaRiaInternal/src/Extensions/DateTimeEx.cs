@@ -69,8 +69,7 @@ namespace MelsaRia.Internal.Extensions
         /// </summary>
         public static DateTime AtEndOfMonth(this DateTime dateTime)
         {
-            var resDate =  new DateTime(dateTime.Year, dateTime.Month, DateTime.DaysInMonth(dateTime.Year, dateTime.Month));
-            return resDate;
+            return new DateTime(dateTime.Year, dateTime.Month, DateTime.DaysInMonth(dateTime.Year, dateTime.Month));
         }
 
         public static DateTime EarliestDate()
@@ -111,8 +110,7 @@ namespace MelsaRia.Internal.Extensions
         public static bool IsInRange(this DateTime? dt, DateTime dtCompare, int seconds)  // within the range of seconds
         {
             if (!dt.HasValue) return false;
-            var ret = (dt >= dtCompare  &&  dt <= dtCompare.AddSeconds(seconds));
-            return ret;
+            return (dt >= dtCompare  &&  dt <= dtCompare.AddSeconds(seconds));
         }
 
         public static bool IsInRange(this DateTime dt, DateTime dtCompare, int seconds)  // within the range of seconds
@@ -131,8 +129,7 @@ namespace MelsaRia.Internal.Extensions
         public static bool IsAround(this DateTime? dt, DateTime dtCompare, int seconds)  // within the range of seconds
         {
             if (!dt.HasValue)  return false;
-            var ret = (dt >= dtCompare.AddSeconds(-1 * seconds) && dt <= dtCompare.AddSeconds(seconds));
-            return ret;
+            return (dt >= dtCompare.AddSeconds(-1 * seconds) && dt <= dtCompare.AddSeconds(seconds));
         }
 
         /// <summary>
@@ -169,8 +166,7 @@ namespace MelsaRia.Internal.Extensions
                 int hh = HHMMSS / 10000;
                 int min = (HHMMSS / 100) - (hh * 100);
                 int ss = HHMMSS - (hh * 10000) - (min * 100);
-                var dtRet = new DateTime(yyyy, mm, dd, hh, min, ss);
-                return dtRet;
+                return new DateTime(yyyy, mm, dd, hh, min, ss);
             }
             catch
             {
@@ -187,8 +183,7 @@ namespace MelsaRia.Internal.Extensions
                 int hh = HHMMSS / 10000;
                 int min = (HHMMSS / 100) - (hh * 100);
                 int ss = HHMMSS - (hh * 10000) - (min * 100);
-                var dtRet = new DateTime(yyyy, mm, dd, hh, min, ss);
-                return dtRet;
+                return new DateTime(yyyy, mm, dd, hh, min, ss);
             }
             catch
             {
@@ -335,8 +330,7 @@ namespace MelsaRia.Internal.Extensions
             if (calendarDaysAgo < 0) calendarDaysAgo = 0;
             // A value past maxDays falls back to today, not to maxDays.
             if (calendarDaysAgo > maxDays) calendarDaysAgo = 0;
-            var ret = DateTime.Now.AddDays(-1 * calendarDaysAgo);
-            return ret;
+            return DateTime.Now.AddDays(-1 * calendarDaysAgo);
         }
 
         public static DateTime CalendarStartDate(int calendarDaysAgo, int maxDays = 7)

@@ -102,12 +102,12 @@ namespace MelsaRia.Internal.Extensions
         /// </summary>
         public static string RemoveNonNumerics(this string s, bool emptyStringIsNull)
         {
-            var thereturn = s.RemoveNonNumerics();
-            if (emptyStringIsNull && string.IsNullOrWhiteSpace(thereturn))
+            var digits = s.RemoveNonNumerics();
+            if (emptyStringIsNull && string.IsNullOrWhiteSpace(digits))
             {
                 return null;
             }
-            return thereturn;
+            return digits;
         }
 
         public static string ReplaceNumerics(this string s, char cReplace)
@@ -375,11 +375,10 @@ namespace MelsaRia.Internal.Extensions
         /// </summary>
         public static int ToInteger(this string s, EIntNull e)
         {
-            EIntNull nullResult = e;
             if (string.IsNullOrEmpty(s))
             {
                 
-                switch (nullResult)
+                switch (e)
                 {
                     case EIntNull.Zero:
                         return 0;
@@ -449,42 +448,42 @@ namespace MelsaRia.Internal.Extensions
 
         public static bool ToBool(this string s, bool defaultValue = false)
         {
-            bool thisReturn = defaultValue;
+            bool result = defaultValue;
 
-            if (string.IsNullOrEmpty(s)) { return thisReturn; }
+            if (string.IsNullOrEmpty(s)) { return result; }
 
             try
             {
                 // A failed TryParse sets the result to false and overwrites defaultValue. So "yes"
                 // with a default of true returns false; only null or empty input yields
                 // defaultValue.
-                bool.TryParse(s, out thisReturn);
+                bool.TryParse(s, out result);
             }
             catch (Exception ex)
             {
                 throw new Exception($"Error converting {s} to bool", ex);
             }
 
-            return thisReturn;
+            return result;
         }
 
         public static bool? ToBoolOrNull(this string s)
         {
             if (string.IsNullOrEmpty(s)) { return null; }
 
-            bool thisReturn;
+            bool result;
 
             try
             {
                 // Unparsable text gives false, not null.
-                bool.TryParse(s, out thisReturn);
+                bool.TryParse(s, out result);
             }
             catch (Exception ex)
             {
                 throw new Exception($"Error converting {s} to bool", ex);
             }
 
-            return thisReturn;
+            return result;
         }
 
         public static DateTime? ToDateTimeOrNull(this string s, bool isCanadian = false)
@@ -813,9 +812,9 @@ namespace MelsaRia.Internal.Extensions
         {
             if (s == null || s.Length == 0) { return s; }
 
-            string firstLeg = s[0].ToString().ToUpper();
-            if (s.Length == 1) { return firstLeg; }
-            return firstLeg + s.Substring(1);
+            string firstLetter = s[0].ToString().ToUpper();
+            if (s.Length == 1) { return firstLetter; }
+            return firstLetter + s.Substring(1);
         }
 
         public static string ToStringOrEmpty(this object value)
